@@ -99,11 +99,11 @@ public class Ads : MonoBehaviour
     }
 
     /// <summary>
-    /// Throws if RequestInter0 was never called, because interstitial0 is still null.
+    /// Shows nothing when RequestInter0 was never called or the ad has not loaded.
     /// </summary>
     public void ShowInter0()
     {
-        if (interstitial0.IsLoaded())
+        if (IsInterAds0_Available())
         {
             interstitial0.Show();
         }

@@ -297,7 +297,7 @@ public class GameScene : MonoBehaviour {
                         MessALst(inLst);
                         string[] strArr1 = inLst[RndInt(0, inLst.Count)].Split('-');
                         string[] strArr2 = inLst[RndInt(0, inLst.Count)].Split('-');
-                        bool bAdd1 = true;
+                        bool bAdd1 = !IsInLst(strArr1[0] + strArr2[1], delLst) && !IsInLst(strArr2[1] + strArr1[0], delLst);
                         for (int j = 0; j < rndLst.Count; j++) {
                             string[] tmpArr = rndLst[j].Split('-');
                             string tmp1 = strArr1[0] + tmpArr[0]; string tmp2 = strArr1[0] + tmpArr[1];
