@@ -50,7 +50,7 @@ namespace UnityEngine
         public static GameObject Prefab(GameObject original)
         {
             objects.Remove(original);
-            original.prefab = true;
+            awakeQueue.RemoveAll(b => b.gameObject == original);
             foreach (Transform child in original.transform.children) Prefab(child.gameObject);
             return original;
         }
@@ -93,7 +93,7 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour behaviour in awakeQueue.ToList())
             {
-                if (behaviour.gameObject.prefab || !behaviour.gameObject.activeInHierarchy) continue;
+                if (!behaviour.gameObject.activeInHierarchy) continue;
                 awakeQueue.Remove(behaviour);
                 behaviour.awoken = true;
                 Call(behaviour, "Awake");

@@ -90,7 +90,7 @@ namespace UnityEngine
     public class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        internal bool prefab, kept;
+        internal bool kept;
 
         public GameObject(string name)
         {
