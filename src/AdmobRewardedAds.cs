@@ -66,13 +66,18 @@ public class AdmobRewardedAds : MonoBehaviour
     }
 
     /// <summary>
-    /// Nothing happens if no video is loaded yet, so a tap can pass without any reward.
+    /// Nothing happens if no video is loaded yet, so a tap can pass without any reward; a new
+    /// video is requested then, so a load that failed is tried again.
     /// </summary>
     public void CallAdmobReward()
     {
         if (this.rewardBasedVideo.IsLoaded())
         {
             this.rewardBasedVideo.Show();
+        }
+        else
+        {
+            this.RequestRewardBasedVideo();
         }
     }
 
@@ -88,7 +93,8 @@ public class AdmobRewardedAds : MonoBehaviour
             "HandleRewardBasedVideoFailedToLoad event received with message: "
            + args.Message);
 
-        // A failed load is reported to Common, and no new request is made here.
+        // A failed load is reported to Common. No new request is made here, so a lost network
+        // does not make requests loop; CallAdmobReward asks again when the next video is wanted.
         Common.RewardFail();
     }
 

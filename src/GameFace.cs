@@ -101,13 +101,13 @@ public class GameFace : MonoBehaviour
             }
         }
 
-        // Listeners are added on every call, so opening the list again stacks duplicate handlers
-        // on each button.
+        // Earlier listeners are removed first, so opening the list again adds no duplicate handlers.
         for (int i = 0; i < levelContent.transform.childCount; i++)
         {
             // Copies i so each closure captures its own index instead of the shared loop variable.
             int newI = i;
             Button btn = levelContent.transform.GetChild(i).GetComponent<Button>();
+            btn.onClick.RemoveAllListeners();
             btn.onClick.AddListener(() =>
             {
                 if (newI <= maxReachLevel)

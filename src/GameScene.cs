@@ -471,6 +471,7 @@ public class GameScene : MonoBehaviour {
         if (moving_i > -1 && moving_j > -1) {
             this.touchAllowed = false;
             this.targetReached = false;
+            this.isMoving = false;
             this.MoveBack(moving_i, moving_j, Input.mousePosition, 0);
         }
     }
@@ -533,8 +534,9 @@ public class GameScene : MonoBehaviour {
         }
         // The level is done when every tile except the two decoy words has been placed. With 12
         // tiles that means cnt == 10. Valid hides matched tiles but leaves their bBotArr flags
-        // true, and that is what lets them count here.
-        if (cnt == this.strLst.Count - 2) {
+        // true, and that is what lets them count here. A wrong pair keeps its flags until
+        // NotValid, so every right pair must also have been counted.
+        if (cnt == this.strLst.Count - 2 && rightCount == rightLst.Count) {
             val = true;
         } else {
             val = false;
@@ -657,7 +659,7 @@ public class GameScene : MonoBehaviour {
     }
 
     private void MoveBack(int i, int j, Vector2 currPos, int opt = 0) { // Move from top to bottom to original position : Not Reached toppos
-        Vector2 botPos = Camera.main.WorldToScreenPoint(moveableInstArr[i, j].transform.position);
+        Vector2 botPos = Camera.main.WorldToScreenPoint(botPosArr[i, j]);
         float l = Mathf.Sqrt(Mathf.Pow(currPos.x - botPos.x, 2) + Mathf.Pow(currPos.y - botPos.y, 2));
         // The tween takes 2 s per full screen height travelled. A move across half the screen
         // takes 1 s.

@@ -123,6 +123,20 @@ public class JobTests
         Assert.False(Find("rate").activeSelf);
         Assert.True(player.AtHome(word));
         Assert.All(player.Tiles.Values, t => Assert.False(t.activeSelf));
+        // The tile stays home when the held pointer moves on behind the panel.
+        Input.mousePosition += new Vector3(0, 300, 0);
+        Engine.Frame();
+        Assert.True(player.AtHome(word));
+
+        // Four pairs matched, then the decoy words placed as a pair just before the clock runs out.
+        var late = new Player();
+        string[][] level = Level(0);
+        foreach (string[] pair in level.Take(4)) late.Pair(pair[0], pair[1]);
+        late.Do("wait 43");
+        late.Place(level[5][0], 0);
+        late.Place(level[5][1], 1);
+        late.Do("wait 3");
+        Assert.Equal("OUT OF TIME !", Text("panel/title"));
     }
 
     [Theory]

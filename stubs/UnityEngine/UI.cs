@@ -32,6 +32,8 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) => listeners.Add(call);
 
+        public void RemoveAllListeners() => listeners.Clear();
+
         public void Invoke() => listeners.ToList().ForEach(l => Engine.Guard(() => l()));
     }
 }
