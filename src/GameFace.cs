@@ -73,9 +73,9 @@ public class GameFace : MonoBehaviour
         txtLevel.text = txt;
     }
 
-    public void SetTimer(string _txtCount)
+    public void SetTimer(string txt)
     {
-        txtTimer.text = _txtCount;
+        txtTimer.text = txt;
     }
 
     public void SetTxtCount(string txt)

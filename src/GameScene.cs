@@ -247,11 +247,11 @@ public class GameScene : MonoBehaviour {
     /// same rule.
     /// </summary>
     private void SaveLevels() {
-        List<string> delLst = new List<string>();
+        List<string> joinedLst = new List<string>();
         List<string> inLst = ReadAllLines(this.textAsset);
         for (int i = 0; i < inLst.Count; i++) {
             string[] strArr = inLst[i].Split('-');
-            delLst.Add(strArr[0] + strArr[1]);
+            joinedLst.Add(strArr[0] + strArr[1]);
         }
         MessALst(inLst);
 
@@ -262,8 +262,8 @@ public class GameScene : MonoBehaviour {
             List<string> rndLst = new List<string>();
             int index = 0;
             int totalCnt2 = 0;
-            bool kk = false;
-            while (!kk) {
+            bool groupDone = false;
+            while (!groupDone) {
                 // rndLst phải đủ 5 phần tử mới break
                 if (rndLst.Count < 5) {
                     string[] strArr = inLst[index].Split('-');
@@ -278,8 +278,8 @@ public class GameScene : MonoBehaviour {
                         string tmp6 = tmpArr[0] + strArr[1];
                         string tmp7 = tmpArr[1] + strArr[0];
                         string tmp8 = tmpArr[1] + strArr[1];
-                        if (IsInLst(tmp1, delLst) || IsInLst(tmp2, delLst) || IsInLst(tmp3, delLst) || IsInLst(tmp4, delLst) 
-                            || IsInLst(tmp5, delLst) || IsInLst(tmp6, delLst) || IsInLst(tmp7, delLst) || IsInLst(tmp8, delLst)
+                        if (IsInLst(tmp1, joinedLst) || IsInLst(tmp2, joinedLst) || IsInLst(tmp3, joinedLst) || IsInLst(tmp4, joinedLst) 
+                            || IsInLst(tmp5, joinedLst) || IsInLst(tmp6, joinedLst) || IsInLst(tmp7, joinedLst) || IsInLst(tmp8, joinedLst)
                             ) {
                             bAdd = false;
                             break;
@@ -297,22 +297,22 @@ public class GameScene : MonoBehaviour {
                         MessALst(inLst);
                         string[] strArr1 = inLst[RndInt(0, inLst.Count)].Split('-');
                         string[] strArr2 = inLst[RndInt(0, inLst.Count)].Split('-');
-                        bool bAdd1 = !IsInLst(strArr1[0] + strArr2[1], delLst) && !IsInLst(strArr2[1] + strArr1[0], delLst);
+                        bool bAdd1 = !IsInLst(strArr1[0] + strArr2[1], joinedLst) && !IsInLst(strArr2[1] + strArr1[0], joinedLst);
                         for (int j = 0; j < rndLst.Count; j++) {
                             string[] tmpArr = rndLst[j].Split('-');
                             string tmp1 = strArr1[0] + tmpArr[0]; string tmp2 = strArr1[0] + tmpArr[1];
                             string tmp3 = tmpArr[0] + strArr1[0]; string tmp4 = tmpArr[1] + strArr1[0];
                             string tmp5 = tmpArr[0] + strArr2[1]; string tmp6 = tmpArr[1] + strArr2[1];
                             string tmp7 = strArr2[1] + tmpArr[0]; string tmp8 = strArr2[1] + tmpArr[1];
-                            if (IsInLst(tmp1, delLst) || IsInLst(tmp2, delLst) || IsInLst(tmp3, delLst) || IsInLst(tmp4, delLst)
-                          || IsInLst(tmp5, delLst) || IsInLst(tmp6, delLst) || IsInLst(tmp7, delLst) || IsInLst(tmp8, delLst)) {
+                            if (IsInLst(tmp1, joinedLst) || IsInLst(tmp2, joinedLst) || IsInLst(tmp3, joinedLst) || IsInLst(tmp4, joinedLst)
+                          || IsInLst(tmp5, joinedLst) || IsInLst(tmp6, joinedLst) || IsInLst(tmp7, joinedLst) || IsInLst(tmp8, joinedLst)) {
                                 bAdd1 = false;
                                 break;
                             }
                         } // end for j
                         if (bAdd1) {
                             rndLst.Add(strArr1[0] + "-" + strArr2[1] + "-f");
-                            kk = true;
+                            groupDone = true;
                         }
                         // After 100 failed decoy picks the group is given up and no file is
                         // written for it.
@@ -321,12 +321,12 @@ public class GameScene : MonoBehaviour {
                             break;
                         }
                     } else {
-                        kk = true;
+                        groupDone = true;
                     }
                 } // end if - count lst = 5
                 // The group also stops once the scan index reaches the end of the remaining pairs.
                 if (rndLst.Count == 6 || inLst.Count == index) {
-                    kk = true;
+                    groupDone = true;
                 } // end break
             } // end while
             if (rndLst.Count == 6) {
@@ -381,13 +381,13 @@ public class GameScene : MonoBehaviour {
     }
 
     List<string> ReadAllLines(TextAsset textFile) {
-        List<string> hashSet = new List<string>();
+        List<string> lines = new List<string>();
         var lineArray = textFile.text.Split('\n');
         for (var i = 0; i < lineArray.Length; i++) {
             lineArray[i] = lineArray[i].Replace("\n", string.Empty).Replace("\r", string.Empty);
-            hashSet.Add(lineArray[i]);
+            lines.Add(lineArray[i]);
         }
-        return hashSet;
+        return lines;
     }
 
     int RndInt(int start, int end) {
@@ -493,13 +493,13 @@ public class GameScene : MonoBehaviour {
         // A pair is judged only after both slots are filled. Both word orders are tried because
         // rightLst stores each pair in one order only.
         if (count == 2) {
-            string condition = moveableInstArr[botIndex0.i, botIndex0.j].GetComponentInChildren<TextMeshPro>().text
+            string pair = moveableInstArr[botIndex0.i, botIndex0.j].GetComponentInChildren<TextMeshPro>().text
                 + "-" + moveableInstArr[botIndex1.i, botIndex1.j].GetComponentInChildren<TextMeshPro>().text;
-            string condition1 = moveableInstArr[botIndex1.i, botIndex1.j].GetComponentInChildren<TextMeshPro>().text
+            string reversedPair = moveableInstArr[botIndex1.i, botIndex1.j].GetComponentInChildren<TextMeshPro>().text
                 + "-" + moveableInstArr[botIndex0.i, botIndex0.j].GetComponentInChildren<TextMeshPro>().text;
-            string[] strArr = condition.Split('-');
+            string[] strArr = pair.Split('-');
             string description = strArr[0] + " vs. " + strArr[1];
-            if (IsRight(condition) || IsRight(condition1)) { // Right
+            if (IsRight(pair) || IsRight(reversedPair)) { // Right
                 rightCount++;
                 GameFace.Inst.SetTxtCount(rightCount.ToString() + "/" + rightLst.Count.ToString());
                 if (this.IsAllDone()) { // Game Done
@@ -644,16 +644,16 @@ public class GameScene : MonoBehaviour {
     private INDEX FindFirstEmptyIndex() {
         INDEX index = new INDEX(-1, -1);
         for (int i = 0; i < TOP_ROW; i++) {
-            bool triBreak = false;
+            bool found = false;
             for (int j = 0; j < BOT_COL; j++) {
                 if (!bTopArr[i, j]) {
-                    triBreak = true;
+                    found = true;
                     index.i = i;
                     index.j = j;
                     break;
                 }
             }
-            if (triBreak) break;
+            if (found) break;
         }
         return index;
     }
@@ -689,8 +689,8 @@ public class GameScene : MonoBehaviour {
         float deltaY = mousePos.y - lastMousePos.y;
         Vector2 botPos = Camera.main.WorldToScreenPoint(moveableInstArr[i, j].transform.position);
         botPos.x += deltaX; botPos.y += deltaY;
-        Vector2 screenPos = Camera.main.ScreenToWorldPoint(botPos);
-        moveableInstArr[i, j].transform.position = screenPos;
+        Vector2 worldPos = Camera.main.ScreenToWorldPoint(botPos);
+        moveableInstArr[i, j].transform.position = worldPos;
 
         int v = Common.A_ORDER - 5;
         moveableInstArr[i, j].GetComponentInChildren<TextMeshPro>().sortingOrder = v + 1;
@@ -846,11 +846,11 @@ public class GameScene : MonoBehaviour {
         if (val == 0) {
             geScr.NextSprToggle(true);
             geScr.SetLevel("LEVEL " + (Common.GetInt(Common.KEY_CURR_LEVEL) + 1).ToString());
-            int y = Common.GetInt(Common.KEY_CURR_LEVEL);
+            int currLevel = Common.GetInt(Common.KEY_CURR_LEVEL);
             int maxLevel = Common.GetInt(Common.KEY_MAX_REACH_LEVEL);
             // The unlock applies only when this level is the furthest one reached and the cap has
             // not been hit. Replaying an older level unlocks nothing.
-            if ((y == maxLevel) && (maxLevel < Common.MAX_LEVEL - 1) ) Common.SetInt(Common.KEY_MAX_REACH_LEVEL, maxLevel + 1);
+            if ((currLevel == maxLevel) && (maxLevel < Common.MAX_LEVEL - 1) ) Common.SetInt(Common.KEY_MAX_REACH_LEVEL, maxLevel + 1);
             ToggleMoveable();
         } else {
             // Sends back a tile still being dragged when the time ran out.
