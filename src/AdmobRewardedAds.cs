@@ -37,10 +37,9 @@ public class AdmobRewardedAds : MonoBehaviour
 
     void Start()
     {
-        string appId = androidAppId;
         // The SDK is initialised before the rewarded instance is fetched and the first request is
         // made.
-        MobileAds.Initialize(appId);
+        MobileAds.Initialize(androidAppId);
 
         // RewardBasedVideoAd.Instance is shared, so handlers are attached only once, in this
         // single surviving object.
@@ -60,9 +59,8 @@ public class AdmobRewardedAds : MonoBehaviour
     private void RequestRewardBasedVideo()
     {
         // Request Reward Based video
-        string adId = androidAdmobRewardId;
         AdRequest request = new AdRequest.Builder().Build();
-        this.rewardBasedVideo.LoadAd(request, adId);
+        this.rewardBasedVideo.LoadAd(request, androidAdmobRewardId);
     }
 
     /// <summary>

@@ -26,8 +26,8 @@ public class GameEnd : MonoBehaviour
 
 
         // Endless yoyo rotations wobble the rate and video buttons to draw attention.
-        Tweener fowardAction = rateSpr.transform.DORotate(new Vector3(0, 0, -25), 0.30f).SetLoops(-1, LoopType.Yoyo);
-        Tweener imgChildAction = videoSpr.transform.DORotate(new Vector3(0, 0, 20), 0.25f).SetLoops(-1, LoopType.Yoyo);
+        rateSpr.transform.DORotate(new Vector3(0, 0, -25), 0.30f).SetLoops(-1, LoopType.Yoyo);
+        videoSpr.transform.DORotate(new Vector3(0, 0, 20), 0.25f).SetLoops(-1, LoopType.Yoyo);
     }
 
 

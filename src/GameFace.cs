@@ -125,7 +125,7 @@ public class GameFace : MonoBehaviour
         int row = maxReachLevel - (maxReachLevel % 4); // 0,4,8,12,...
         // Scrolls by the row's share of MAX_LEVEL. For example, row 12 gives 1 - 12/205, about
         // 0.94, where 1 is the top.
-        scrollView.GetComponent<ScrollRect>().verticalNormalizedPosition = 1.0f - ((float)row / (float)Common.MAX_LEVEL);
+        scrollView.GetComponent<ScrollRect>().verticalNormalizedPosition = 1.0f - ((float)row / Common.MAX_LEVEL);
 
 
     }

@@ -82,10 +82,6 @@ public class GameScene : MonoBehaviour {
         MakeAShift(posArr, 7, 2);
         centerPos = Camera.main.ScreenToWorldPoint(new Vector2(Screen.width / 2f, Screen.height / 2f));
         
-        TOP_ROW = this.TOP_ROW;
-        TOP_COL = this.TOP_COL;
-        BOT_ROW = this.BOT_ROW;
-        BOT_COL = this.BOT_COL;
         // init Vector2[,] topPosArr
         this.topPosArr = new Vector2[TOP_ROW, TOP_COL];
         for (int i = 0; i < TOP_ROW; i++) {
