@@ -1,4 +1,4 @@
-// The rules the jobs rest on, where a fault would not show in the job's own test.
+// The rules the game rests on, where a fault would not show in the play tests.
 using UnityEngine;
 using Xunit;
 using static Player;

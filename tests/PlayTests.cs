@@ -1,11 +1,11 @@
-// One test a job of the game (shared JOBS.md), played through the example as a player would.
+// One test for each thing the game does, played through the example as a player would.
 using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 using static Player;
 
-public class JobTests
+public class PlayTests
 {
     [Fact]
     public void StartShowsTheLevelsWordsOnTilesAndRunsTheClock()
