@@ -641,7 +641,7 @@ public class GameScene : MonoBehaviour {
         INDEX index = new INDEX(-1, -1);
         for (int i = 0; i < TOP_ROW; i++) {
             bool found = false;
-            for (int j = 0; j < BOT_COL; j++) {
+            for (int j = 0; j < TOP_COL; j++) {
                 if (!bTopArr[i, j]) {
                     found = true;
                     index.i = i;
